@@ -199,9 +199,12 @@ namespace miraTra
             NavigationService.Navigate(new Uri(tfile, UriKind.Relative));
         }
 
+        /// <summary>
+        /// Favourites are stops, so this opens the route's stop list, where a stop is added.
+        /// </summary>
         private void addFavoritor_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
-
+            stationList_Tap(sender, e);
         }
 
         #endregion

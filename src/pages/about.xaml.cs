@@ -7,6 +7,7 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Microsoft.Phone.Tasks;
 using System.Reflection;
+using System.Xml.Linq;
 
 namespace miraTra.pages
 {
@@ -35,6 +36,12 @@ namespace miraTra.pages
 
         private void StackPanel_Tap(object sender, GestureEventArgs e)
         {
+            // Searches the store for the apps of the publisher that the app's manifest names.
+            MarketplaceSearchTask task = new MarketplaceSearchTask();
+            task.ContentType = MarketplaceContentType.Applications;
+            XDocument manifest = XDocument.Load(Application.GetResourceStream(new Uri("WMAppManifest.xml", UriKind.Relative)).Stream);
+            task.SearchTerms = manifest.Root.Element("App").Attribute("Publisher").Value;
+            task.Show();
         }
 
         private void StackPanel_Tap_1(object sender, GestureEventArgs e)

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using WindowsPhone;
@@ -15,12 +17,24 @@ namespace miraTra.Tests
     /// <summary>Starts the app as example/ does and drives its screen.</summary>
     internal sealed class Phone
     {
-        internal readonly Screen Screen = new Screen();
-        internal readonly App App = new App();
-
-        internal Phone()
+        // The bus-data stand-in, started once on a free port; the app reaches it as its proxy.
+        private static readonly Lazy<string> Server = new Lazy<string>(() =>
         {
-            App app = App;
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            BusServer.BusServer.Start(port, Path.Combine(AppContext.BaseDirectory, "bus.txt"), Path.Combine(AppContext.BaseDirectory, "buses.txt"));
+            return "http://127.0.0.1:" + port;
+        });
+
+        internal readonly Screen Screen = new Screen();
+        internal App App;
+
+        internal Phone(string proxy = null)
+        {
+            WebRequest.DefaultWebProxy = new WebProxy(proxy ?? Server.Value);
+            App app = App = new App();
             Screen.Launch();
             XDocument manifest = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "WMAppManifest.xml"));
             string page = manifest.Root.Element("App").Element("Tasks").Element("DefaultTask").Attribute("NavigationPage").Value;

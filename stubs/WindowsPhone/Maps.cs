@@ -39,7 +39,6 @@ namespace Microsoft.Phone.Controls.Maps
 
     public class TileSource
     {
-        public TileSource() { }
         public TileSource(string uriFormat) { UriFormat = uriFormat; }
         public string UriFormat { get; set; }
         public virtual Uri GetUri(int x, int y, int zoomLevel) { return null; }
@@ -58,7 +57,7 @@ namespace System.Device.Location
         public double Longitude { get; private set; }
     }
 
-    public enum GeoPositionAccuracy { Default, High }
+    public enum GeoPositionAccuracy { Default }
     public enum GeoPositionStatus { Ready, Initializing, NoData, Disabled }
 
     public class GeoPosition<T>
@@ -83,8 +82,7 @@ namespace System.Device.Location
     {
         private bool started;
 
-        public GeoCoordinateWatcher(GeoPositionAccuracy desiredAccuracy) { Status = GeoPositionStatus.Disabled; }
-        public GeoPositionStatus Status { get; private set; }
+        public GeoCoordinateWatcher(GeoPositionAccuracy desiredAccuracy) { }
         public event EventHandler<GeoPositionChangedEventArgs<GeoCoordinate>> PositionChanged;
         public event EventHandler<GeoPositionStatusChangedEventArgs> StatusChanged;
 
@@ -96,8 +94,8 @@ namespace System.Device.Location
             Deployment.Current.Dispatcher.BeginInvoke(() =>
             {
                 if (!started) return;
-                Status = location == null ? GeoPositionStatus.Disabled : GeoPositionStatus.Ready;
-                if (StatusChanged != null) StatusChanged(this, new GeoPositionStatusChangedEventArgs(Status));
+                GeoPositionStatus status = location == null ? GeoPositionStatus.Disabled : GeoPositionStatus.Ready;
+                if (StatusChanged != null) StatusChanged(this, new GeoPositionStatusChangedEventArgs(status));
                 if (location == null || !started || PositionChanged == null) return;
                 string[] latLon = location.Split(',');
                 GeoCoordinate here = new GeoCoordinate(double.Parse(latLon[0], CultureInfo.InvariantCulture), double.Parse(latLon[1], CultureInfo.InvariantCulture));

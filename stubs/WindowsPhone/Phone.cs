@@ -200,7 +200,7 @@ namespace Microsoft.Phone.Tasks
         public void Show() { Screen.Notice("MarketplaceReviewTask: the store's review page for this app"); }
     }
 
-    public enum MarketplaceContentType { Applications = 1, Music = 2 }
+    public enum MarketplaceContentType { Applications = 1 }
 
     public class MarketplaceSearchTask
     {

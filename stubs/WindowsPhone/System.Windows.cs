@@ -35,7 +35,6 @@ namespace System.Windows
 
     public class UIElement : DependencyObject
     {
-        public Visibility Visibility { get; set; }
         public event EventHandler<GestureEventArgs> Tap;
         internal bool CanTap { get { return Tap != null; } }
         internal void RaiseTap() { Tap(this, new GestureEventArgs()); }
@@ -44,7 +43,6 @@ namespace System.Windows
     public class FrameworkElement : UIElement
     {
         internal readonly Dictionary<string, object> Names = new Dictionary<string, object>();
-        public string Name { get; set; }
         public object Tag { get; set; }
         public object DataContext { get; set; }
         public event RoutedEventHandler Loaded;
@@ -107,7 +105,7 @@ namespace System.Windows
     }
 
     public enum MessageBoxButton { OK, OKCancel }
-    public enum MessageBoxResult { None, OK, Cancel }
+    public enum MessageBoxResult { OK, Cancel }
 
     public static class MessageBox
     {

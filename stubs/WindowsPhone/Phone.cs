@@ -17,12 +17,7 @@ using WindowsPhone;
 
 namespace System.Windows.Navigation
 {
-    public class NavigationEventArgs : EventArgs
-    {
-        public NavigationEventArgs(object content, Uri uri) { Content = content; Uri = uri; }
-        public object Content { get; private set; }
-        public Uri Uri { get; private set; }
-    }
+    public class NavigationEventArgs : EventArgs { }
 
     public class NavigationFailedEventArgs : EventArgs { }
 
@@ -45,7 +40,6 @@ namespace System.Windows.Navigation
             XAttribute cls = XDocument.Load(Xaml.File(parts[0])).Root.Attribute(XName.Get("Class", Xaml.X));
             PhoneApplicationPage page = (PhoneApplicationPage)Activator.CreateInstance(Xaml.Type(cls.Value));
             page.NavigationService = this;
-            page.Source = source;
             if (parts.Length > 1)
             {
                 foreach (string pair in parts[1].Split('&'))
@@ -57,7 +51,7 @@ namespace System.Windows.Navigation
             PhoneApplicationPage current = frame.Content as PhoneApplicationPage;
             if (current != null)
             {
-                current.NavigatedFrom(new NavigationEventArgs(page, source));
+                current.NavigatedFrom(new NavigationEventArgs());
                 history.Push(current);
             }
             Show(page);
@@ -77,7 +71,7 @@ namespace System.Windows.Navigation
                 return false;
             }
             PhoneApplicationPage previous = history.Pop();
-            current.NavigatedFrom(new NavigationEventArgs(previous, previous.Source));
+            current.NavigatedFrom(new NavigationEventArgs());
             Show(previous);
             return true;
         }
@@ -85,7 +79,7 @@ namespace System.Windows.Navigation
         private void Show(PhoneApplicationPage page)
         {
             frame.Content = page;
-            NavigationEventArgs e = new NavigationEventArgs(page, page.Source);
+            NavigationEventArgs e = new NavigationEventArgs();
             page.NavigatedTo(e);
             frame.RaiseNavigated(e);
             page.RaiseLoaded();
@@ -108,7 +102,6 @@ namespace Microsoft.Phone.Controls
 
     public class PhoneApplicationPage : UserControl
     {
-        internal Uri Source;
         public NavigationService NavigationService { get; internal set; }
         public NavigationContext NavigationContext { get; } = new NavigationContext();
         public IApplicationBar ApplicationBar { get; set; }
@@ -173,11 +166,7 @@ namespace Microsoft.Phone.Shell
         internal void RaiseClick() { Click(this, EventArgs.Empty); }
     }
 
-    public interface IApplicationBarIconButton
-    {
-        Uri IconUri { get; set; }
-        string Text { get; set; }
-    }
+    public interface IApplicationBarIconButton { }
 
     public class ApplicationBarIconButton : ApplicationBarMenuItem, IApplicationBarIconButton
     {

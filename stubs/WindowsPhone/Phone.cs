@@ -12,6 +12,7 @@ using System.Windows.Media;
 using System.Windows.Navigation;
 using System.Xml.Linq;
 using Microsoft.Phone.Controls;
+using System.IO.IsolatedStorage;
 using Microsoft.Phone.Shell;
 using WindowsPhone;
 
@@ -142,8 +143,8 @@ namespace Microsoft.Phone.Shell
         public event EventHandler<ClosingEventArgs> Closing;
         public event EventHandler<ActivatedEventArgs> Activated;
         public event EventHandler<DeactivatedEventArgs> Deactivated;
-        internal void Launch() { if (Launching != null) Launching(this, new LaunchingEventArgs()); }
-        internal void Close() { if (Closing != null) Closing(this, new ClosingEventArgs()); }
+        internal void Launch() { IsolatedStorageSettings.Launch(); if (Launching != null) Launching(this, new LaunchingEventArgs()); }
+        internal void Close() { if (Closing != null) Closing(this, new ClosingEventArgs()); IsolatedStorageSettings.Save(); }
     }
 
     public interface IApplicationBar
@@ -214,10 +215,58 @@ namespace Coding4Fun.Phone.Controls
 
 namespace System.IO.IsolatedStorage
 {
-    /// <summary>The app's settings, kept in memory for the run of the process.</summary>
+    using System.Runtime.Serialization.Json;
+    using System.Text;
+
+    /// <summary>
+    /// The app's settings: read from a file in the app's isolated store at their first use in a run,
+    /// written there when the app closes. One line a value: key, type, the value in JSON.
+    /// </summary>
     public sealed class IsolatedStorageSettings : Dictionary<string, object>
     {
-        public static IsolatedStorageSettings ApplicationSettings { get; } = new IsolatedStorageSettings();
+        private const string FileName = "__ApplicationSettings";
+        private static IsolatedStorageSettings current;
+
+        public static IsolatedStorageSettings ApplicationSettings { get { return current ?? (current = Read()); } }
+
+        /// <summary>A new run: the next use reads the file again.</summary>
+        internal static void Launch() { current = null; }
+
+        private static IsolatedStorageSettings Read()
+        {
+            IsolatedStorageSettings settings = new IsolatedStorageSettings();
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                if (!store.FileExists(FileName)) return settings;
+                using (StreamReader reader = new StreamReader(store.OpenFile(FileName, FileMode.Open)))
+                {
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        string[] parts = line.Split('\t');
+                        DataContractJsonSerializer json = new DataContractJsonSerializer(Type.GetType(parts[1]));
+                        settings[parts[0]] = json.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(parts[2])));
+                    }
+                }
+            }
+            return settings;
+        }
+
+        internal static void Save()
+        {
+            if (current == null) return;
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (StreamWriter writer = new StreamWriter(store.OpenFile(FileName, FileMode.Create)))
+            {
+                foreach (KeyValuePair<string, object> setting in current)
+                {
+                    if (setting.Value == null) continue;
+                    MemoryStream json = new MemoryStream();
+                    new DataContractJsonSerializer(setting.Value.GetType()).WriteObject(json, setting.Value);
+                    writer.WriteLine(setting.Key + "\t" + setting.Value.GetType().AssemblyQualifiedName + "\t" + Encoding.UTF8.GetString(json.ToArray()));
+                }
+            }
+        }
 
         public bool TryGetValue<T>(string key, out T value)
         {

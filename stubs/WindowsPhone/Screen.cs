@@ -74,7 +74,11 @@ namespace WindowsPhone
                 output.Write("> ");
                 string command = input.ReadLine();
                 int number;
-                if (command == null || command == "quit") return;
+                if (command == null || command == "quit")
+                {
+                    PhoneApplicationService.Current.Close();
+                    return;
+                }
                 if (command == "back")
                 {
                     if (!Back()) return;

@@ -1,3 +1,4 @@
+using System.IO.IsolatedStorage;
 using System.Windows;
 using miraTra.commonClass;
 using Xunit;
@@ -57,6 +58,11 @@ namespace miraTra.Tests
             phone.Tap("使用定位服務");
             Assert.Equal("Yes", Settings.usingGPS.Value);
             phone.Back();
+            Assert.False(phone.Screen.Back());
+            // A new run: nothing of the last one is left in memory.
+            IsolatedStorageSettings.ApplicationSettings.Clear();
+            Settings.usingGPS.ForceRefresh();
+            phone = new Phone();
             Assert.Contains("[x] 使用定位服務", phone.Tap("設定"));
             Assert.Contains("[ ] 使用定位服務", phone.Tap("使用定位服務"));
             Assert.Equal("No", Settings.usingGPS.Value);

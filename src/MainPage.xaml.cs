@@ -233,10 +233,12 @@ namespace miraTra
         /// <summary>
         /// Writes the result into the row at favoritorIdx, then moves on to the next favourite.
         /// When the request fails, e.Result throws, the catch shows a message, and the chain stops
-        /// there.
+        /// there. A reply to a request that a later one has replaced (the page was shown again, or
+        /// its favourite was removed) is dropped, so only one chain runs.
         /// </summary>
         void getSysLocs_UploadStringComplete(object sender, UploadStringCompletedEventArgs e)
         {
+            if (sender != webClient) { return; }
             perfProBar.IsIndeterminate = false;
             try
             {
@@ -294,6 +296,10 @@ namespace miraTra
                 ofb.Items.RemoveAt(idx);
                 viewModelFavorite.Items.RemoveAt(idx);
                 ofb.writeFile();
+                // favoritorIdx keeps to the favourite being fetched; when that one is removed, the
+                // next one is fetched now and the removed one's reply is dropped.
+                if (idx < favoritorIdx) { favoritorIdx--; }
+                else if (idx == favoritorIdx) { prepareUpdate(); }
             }
 
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Text.RegularExpressions;
 using miraTra.commonClass;
 using Xunit;
@@ -31,6 +32,30 @@ namespace miraTra.Tests
             Assert.Contains("- 紅3 高雄車站－前鎮高中 中央公園站 去程 預計 2 分鐘 [13] (remove.png)", shown);
             Assert.Contains("- 紅3 高雄車站－前鎮高中 高雄車站 去程 無法取得更新資料1", shown);
             Assert.Contains("- 紅3 高雄車站－前鎮高中 三多商圈站 返程 預計 0 分鐘", shown);
+        }
+
+        [Fact]
+        public void RepliesStillOutWhenMainPageIsShownAgainOrTheirRowIsRemovedAreDropped()
+        {
+            StoreFavourites(0, 2, 0, 0, 1, 2);
+            Phone phone = new Phone();
+            // Settings and back before the first visit's reply comes in.
+            phone.App.RootFrame.Navigate(new Uri("/pages/appSetting.xaml", UriKind.Relative));
+            phone.Screen.Back();
+            string shown = phone.Show();
+            Assert.Contains("中央公園站 去程 預計 2 分鐘", shown);
+            Assert.Contains("高雄車站 去程 無法取得更新資料1", shown);
+            Assert.Contains("三多商圈站 返程 預計 0 分鐘", shown);
+            Assert.DoesNotContain("**", shown);
+            // Again, and the first favourite is removed while its reply is out.
+            phone.App.RootFrame.Navigate(new Uri("/pages/appSetting.xaml", UriKind.Relative));
+            phone.Screen.Back();
+            phone.Screen.Tap(int.Parse(Regex.Match(shown, @"中央公園站 .*\[(\d+)\] \(remove").Groups[1].Value));
+            shown = phone.Show();
+            Assert.Contains("高雄車站 去程 無法取得更新資料1", shown);
+            Assert.Contains("三多商圈站 返程 預計 0 分鐘", shown);
+            Assert.DoesNotContain("預計 2 分鐘", shown);
+            Assert.DoesNotContain("**", shown);
         }
 
         [Fact]

@@ -35,9 +35,14 @@ namespace miraTra.pages
             InitializeComponent();
         }
 
+        /// <summary>
+        /// A watcher still waiting for its first fix is stopped; initMap starts one again when the
+        /// page is shown with GPS on.
+        /// </summary>
         protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)
         {
             base.OnNavigatedFrom(e);
+            if (watcher != null) { watcher.Stop(); }
         }
 
         /// <summary>
@@ -63,14 +68,17 @@ namespace miraTra.pages
         {
             String label1 = "";
             String label2 = "";
+            // The first and last station of the chosen direction; a direction with no stations (a
+            // loop route has no return list) leaves both blank.
             if (refreshStationPinMode == 1 || refreshStationPinMode == 3)
             {
-                // Reads the first and last station, so it throws if the chosen direction has no
-                // stations.
-                label1 = obn.busStation1[0].stationName;
-                label2 = obn.busStation1[obn.busStation1.Count - 1].stationName;
+                if (obn.busStation1.Count > 0)
+                {
+                    label1 = obn.busStation1[0].stationName;
+                    label2 = obn.busStation1[obn.busStation1.Count - 1].stationName;
+                }
             }
-            else
+            else if (obn.busStation2.Count > 0)
             {
                 label1 = obn.busStation2[0].stationName;
                 label2 = obn.busStation2[obn.busStation2.Count - 1].stationName;
@@ -286,7 +294,9 @@ namespace miraTra.pages
 
         private void StartWatchGPS()
         {
-            // Each call creates a new watcher and attaches its handlers to it.
+            // Each call stops the last watcher, then creates a new one and attaches its handlers to
+            // it.
+            if (watcher != null) { watcher.Stop(); }
             watcher = new GeoCoordinateWatcher(GeoPositionAccuracy.Default);
             watcher.PositionChanged +=new EventHandler<GeoPositionChangedEventArgs<GeoCoordinate>>(watcher_PositionChanged);
             watcher.StatusChanged += new EventHandler<GeoPositionStatusChangedEventArgs>(watcher_StatusChanged);
@@ -314,7 +324,7 @@ namespace miraTra.pages
             _Longitude =e.Position.Location.Longitude.ToString();
             // Stops after the first fix, so the rider's pin is a single reading, not a live track.
             // Pressing the position button takes a new reading.
-            watcher.Stop();
+            ((GeoCoordinateWatcher)sender).Stop();
             cleanAllPin();
             refreshStationPin();
             refreshCurrentPin();

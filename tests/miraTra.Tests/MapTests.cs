@@ -64,6 +64,24 @@ namespace miraTra.Tests
         }
 
         [Fact]
+        public void DirectionWithoutStationsShowsTheRouteWithBlankEnds()
+        {
+            Start("No", null);
+            ClassBus bus = new ClassBus();
+            bus.ReadDefinition();
+            bus.Items[1].busStation1.Clear();
+            bus.Items[2].busStation2.Clear();
+            bus.writeFile();
+            Phone phone = new Phone();
+            Assert.Contains("60 金獅湖－鳳山  > ", phone.Tap("stationMap.png", "60"));
+            phone.Back();
+            phone.Tap("stationMap.png", "99");
+            string shown = phone.Tap("返程");
+            Assert.Contains("99 鼓山輪渡－中山大學  > ", shown);
+            Assert.DoesNotContain("pin", shown);
+        }
+
+        [Fact]
         public void StopWithoutUsableCoordinatesGetsNoPinAndTheTileLayerStays()
         {
             Start("No", null);

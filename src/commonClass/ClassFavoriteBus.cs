@@ -77,7 +77,7 @@ namespace miraTra.commonClass
             //建立變數
             string strBusDefinitionText="";
             // 檔案儲存名稱...
-            string tempxx = "\\" + DataFilename;
+            string filename = "\\" + DataFilename;
 
 
             //清除我的最愛
@@ -86,9 +86,9 @@ namespace miraTra.commonClass
             //讀取檔案
             using (IsolatedStorageFile appStorage = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                if (appStorage.FileExists(tempxx))
+                if (appStorage.FileExists(filename))
                 {
-                    using (IsolatedStorageFileStream rawStream = appStorage.OpenFile(tempxx, FileMode.Open))
+                    using (IsolatedStorageFileStream rawStream = appStorage.OpenFile(filename, FileMode.Open))
                     {
                         using (StreamReader reader = new StreamReader(rawStream))
                         {
@@ -120,23 +120,23 @@ namespace miraTra.commonClass
         public bool writeFile()
         {
             //// 檔案名稱
-            string mfile = "\\" + DataFilename;
+            string filename = "\\" + DataFilename;
 
             var sdc = new DataContractJsonSerializer(typeof(List<ClassFavoriteBusNode>));
             MemoryStream ms = new MemoryStream();
             sdc.WriteObject(ms, Items);
             byte[] json = ms.ToArray();
             ms.Close();
-            string jsonTE = Encoding.UTF8.GetString(json, 0, json.Length);
+            string jsonText = Encoding.UTF8.GetString(json, 0, json.Length);
 
             //寫入檔案
             using (IsolatedStorageFile appStorage = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                using (IsolatedStorageFileStream outputFile = new IsolatedStorageFileStream(mfile, FileMode.Create, appStorage))
+                using (IsolatedStorageFileStream outputFile = new IsolatedStorageFileStream(filename, FileMode.Create, appStorage))
                 {
                     using (StreamWriter writer = new StreamWriter(outputFile))
                     {
-                        writer.Write(jsonTE);
+                        writer.Write(jsonText);
                     }
                 }
             };

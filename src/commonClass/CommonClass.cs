@@ -60,8 +60,8 @@ namespace miraTra.commonClass
             int iret = -1;
             for (int i = 0; i < this.Items.Count; i++)
             {
-                var ibz = this.Items[i];
-                if (busID == ibz.busID)
+                var node = this.Items[i];
+                if (busID == node.busID)
                 {
                     iret = i;
                     break;
@@ -77,25 +77,25 @@ namespace miraTra.commonClass
         /// </summary>
         public int ReadDefinition()
         {
-            string strRecvLine = "";
-            String filename2 = "\\" + this.DataFilename;
+            string strBusDefinitionText = "";
+            String filename = "\\" + this.DataFilename;
             // Cleared up front, so Items ends up empty if neither the file nor the resource can be
             // read.
             Items.Clear();
 
             using (IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                if (isoStore.FileExists(filename2))
+                if (isoStore.FileExists(filename))
                 {
-                    using (IsolatedStorageFileStream Stream = isoStore.OpenFile(filename2, FileMode.Open))
+                    using (IsolatedStorageFileStream Stream = isoStore.OpenFile(filename, FileMode.Open))
                     {
                         using (StreamReader streamReader = new StreamReader(Stream))
                         {
                             // The whole file is read as text, then re-encoded as UTF-8 bytes,
                             // because the serializer reads from a byte stream.
-                            strRecvLine = streamReader.ReadToEnd();
+                            strBusDefinitionText = streamReader.ReadToEnd();
                         }
-                        using (var memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(strRecvLine)))
+                        using (var memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(strBusDefinitionText)))
                         {
                             DataContractJsonSerializer dsz = new DataContractJsonSerializer(typeof(List<ClassBusNode>));
                             Items.Clear();
@@ -107,20 +107,20 @@ namespace miraTra.commonClass
                 }
                 else
                 {
-                    StreamResourceInfo driver = Application.GetResourceStream(new Uri("data/bus.txt", UriKind.Relative));
+                    StreamResourceInfo resource = Application.GetResourceStream(new Uri("data/bus.txt", UriKind.Relative));
                     // GetResourceStream returns null when the resource is not in the package. In
                     // that case Items stays empty and no file is written.
-                    if (driver != null)
+                    if (resource != null)
                     {
-                        using (Stream stream = driver.Stream)
+                        using (Stream stream = resource.Stream)
                         {
                             if (stream.CanRead) 
                             {
                                 using (StreamReader streamReader = new StreamReader(stream))
                                 {
-                                    strRecvLine = streamReader.ReadToEnd();
+                                    strBusDefinitionText = streamReader.ReadToEnd();
                                 }
-                                using (var memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(strRecvLine)))
+                                using (var memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(strBusDefinitionText)))
                                 {
                                     DataContractJsonSerializer dsz = new DataContractJsonSerializer(typeof(List<ClassBusNode>));
                                     Items.Clear();
@@ -143,23 +143,22 @@ namespace miraTra.commonClass
         /// </summary>
         public bool writeFile()
         {
-            String filename2 = "\\" + this.DataFilename;        
-            List<ClassBusNode> myList = Items;
+            String filename = "\\" + this.DataFilename;        
             DataContractJsonSerializer dsz = new DataContractJsonSerializer(typeof(List<ClassBusNode>));
             MemoryStream ms = new MemoryStream();
-            dsz.WriteObject(ms, myList);
+            dsz.WriteObject(ms, Items);
             byte[] json = ms.ToArray();
             ms.Close();
             // The serializer writes UTF-8, so decoding here and writing through StreamWriter,
             // which defaults to UTF-8, keeps the same text.
-            string strRecvLine = Encoding.UTF8.GetString(json, 0, json.Length);
+            string jsonText = Encoding.UTF8.GetString(json, 0, json.Length);
             using (IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                using (IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(filename2, FileMode.Create, isoStore))
+                using (IsolatedStorageFileStream isoStream = new IsolatedStorageFileStream(filename, FileMode.Create, isoStore))
                 {
                     using (StreamWriter streamWriter = new StreamWriter(isoStream))
                     {
-                        streamWriter.Write(strRecvLine);
+                        streamWriter.Write(jsonText);
                     }
                 }
             }
@@ -201,9 +200,9 @@ namespace miraTra.commonClass
             if (fromTo == 0) {
                 for (int i = 0; i < this.busStation1.Count; i++)
                 {
-                    var ibz = this.busStation1[i];
+                    var station = this.busStation1[i];
                     string v1 = StationName;
-                    string v2 = ibz.stationName;
+                    string v2 = station.stationName;
                     v1 = v1.Replace("站", "");
                     v2 = v2.Replace("站", "");
                     if (v1 == v2)
@@ -217,9 +216,9 @@ namespace miraTra.commonClass
             {
                 for (int i = 0; i < this.busStation2.Count; i++)
                 {
-                    var ibz = this.busStation2[i];
+                    var station = this.busStation2[i];
                     string v1 = StationName;
-                    string v2 = ibz.stationName;
+                    string v2 = station.stationName;
                     v1 = v1.Replace("站", "");
                     v2 = v2.Replace("站", "");
                     if (v1 == v2)

@@ -124,9 +124,9 @@ namespace miraTra.pages
             // while every field is single-byte text.
             webClient.Headers[HttpRequestHeader.ContentLength] = sb.Length.ToString();
             webClient.Headers[HttpRequestHeader.ContentType] = "multipart/form-data; boundary=" + boundary;
-            UriBuilder re_main = new UriBuilder("http://www.transit-query.example/mLab/khbus/QueryMobileBusNo.php");
+            UriBuilder uribuilder = new UriBuilder("http://www.transit-query.example/mLab/khbus/QueryMobileBusNo.php");
             webClient.UploadStringCompleted += new UploadStringCompletedEventHandler(getSysLocs_UploadStringComplete);
-            webClient.UploadStringAsync(re_main.Uri, "POST", postData);
+            webClient.UploadStringAsync(uribuilder.Uri, "POST", postData);
         }
 
         private void getSysLocs_UploadStringComplete(object sender, UploadStringCompletedEventArgs e)
@@ -192,14 +192,14 @@ namespace miraTra.pages
         private void viewStationMap_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
             Rectangle r = sender as Rectangle;
-            String re = r.Tag as String;
+            String strData = r.Tag as String;
             // Splits the LineSix tag. Indexes 0 to 4 follow the field order set in initContent.
-            String[] rew = ClassMainData.re_tab.Split(re);
-            String busID = rew[0];
-            String stationID = rew[1];
-            String direction = rew[2];
-            String label = rew[3];
-            String mStationID = rew[4];
+            String[] strArray = ClassMainData.re_tab.Split(strData);
+            String busID = strArray[0];
+            String stationID = strArray[1];
+            String direction = strArray[2];
+            String label = strArray[3];
+            String mStationID = strArray[4];
             // The map page reads these two settings to centre on this station instead of on the
             // rider.
             Settings.stationID.Value = stationID;
@@ -212,13 +212,13 @@ namespace miraTra.pages
         private void favorite_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
             Rectangle r = sender as Rectangle;
-            String re = r.Tag as String;
-            String[] rew = ClassMainData.re_tab.Split(re);
-            String busID = rew[0];
-            String stationID = rew[1];
-            String direction = rew[2];
-            String label = rew[3];
-            String mStationID = rew[4];
+            String strData = r.Tag as String;
+            String[] strArray = ClassMainData.re_tab.Split(strData);
+            String busID = strArray[0];
+            String stationID = strArray[1];
+            String direction = strArray[2];
+            String label = strArray[3];
+            String mStationID = strArray[4];
             int p = -1;
             // -1 means not yet saved. Tapping an already saved stop does nothing and shows no
             // message.

@@ -33,7 +33,7 @@ namespace miraTra
         /// updates and removals use one index for both.
         /// </summary>
         ClassFavoriteBus ofb = new ClassFavoriteBus();
-        ClassStationQueryResultNode obqrn = new ClassStationQueryResultNode();
+        ClassStationQueryResultNode osqrn = new ClassStationQueryResultNode();
         MainVM viewModel = new MainVM();
         MainVM viewModelFavorite = new MainVM();
         /// <summary>
@@ -244,18 +244,18 @@ namespace miraTra
             {
                 if (e.Result != null) //如果有做才做
                 {
-                    using (MemoryStream memorystream = new MemoryStream(Encoding.UTF8.GetBytes((string)e.Result)))
+                    using (MemoryStream memorystream = new MemoryStream(Encoding.UTF8.GetBytes(e.Result)))
                     {
                         var sdc = new DataContractJsonSerializer(typeof(ClassStationQueryResultNode));
-                        obqrn = (ClassStationQueryResultNode)sdc.ReadObject(memorystream);
+                        osqrn = (ClassStationQueryResultNode)sdc.ReadObject(memorystream);
                         // The service sends the string "false" when no estimate is available.
-                        if (obqrn.remendTimes == "false")
+                        if (osqrn.remendTimes == "false")
                         {
                             viewModelFavorite.Items[favoritorIdx].LineFive = "無法取得更新資料1";
                         }
                         else
                         {
-                            viewModelFavorite.Items[favoritorIdx].LineFive = String.Format("預計 {0} 分鐘", obqrn.remendTimes);
+                            viewModelFavorite.Items[favoritorIdx].LineFive = String.Format("預計 {0} 分鐘", osqrn.remendTimes);
                         }
                         favoritorIdx++;
                         prepareUpdate();

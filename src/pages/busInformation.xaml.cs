@@ -36,7 +36,7 @@ namespace miraTra.pages
         {
             // The indexer throws KeyNotFoundException when "busID" is absent from the query
             // string, so this page must always be opened with that parameter.
-            busID = (string)NavigationContext.QueryString["busID"];
+            busID = NavigationContext.QueryString["busID"];
 
             // Every row below reads from this node and its RouteInfo, so neither may be null when
             // the page is shown.

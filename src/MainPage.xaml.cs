@@ -138,11 +138,11 @@ namespace miraTra
                 // Direction "0" shows as outbound; any other value shows as return.
                 if (node.direction == "0")
                 {
-                    item.LineFour = string.Format("{0}", "去程");
+                    item.LineFour = "去程";
                 }
                 else
                 {
-                    item.LineFour = string.Format("{0}", "返程");
+                    item.LineFour = "返程";
                 }
                 item.LineSix = string.Format("/miraTra;component/Images/{0}", "remove.png");
                 // Tab-joined key read back by removeFavoritor_Tap; the field order busID,
@@ -308,7 +308,7 @@ namespace miraTra
         // 設定
         private void ApplicationBarMenuItem_Click(object sender, EventArgs e)
         {
-            string tfile = String.Format(@"/pages/appSetting.xaml");
+            string tfile = "/pages/appSetting.xaml";
             NavigationService.Navigate(new Uri(tfile, UriKind.Relative));
         }
 
@@ -318,7 +318,7 @@ namespace miraTra
 
         private void ApplicationBarMenuItem_Click_3(object sender, EventArgs e)
         {
-            string tfile = String.Format(@"/pages/about.xaml");
+            string tfile = "/pages/about.xaml";
             NavigationService.Navigate(new Uri(tfile, UriKind.Relative));
         }
         #endregion

@@ -46,7 +46,7 @@ namespace miraTra.pages
 
         private void StackPanel_Tap_1(object sender, GestureEventArgs e)
         {
-            string clickUrl = String.Format("/pages/locationPrivacy.xaml");
+            string clickUrl = "/pages/locationPrivacy.xaml";
             NavigationService.Navigate(new Uri(clickUrl, UriKind.Relative));
         }
 

@@ -71,7 +71,7 @@ namespace miraTra.pages
             // An empty mileage is shown as "0 公里". A null value takes the else branch, and
             // String.Format renders null as empty text.
             if (obn.RouteInfo.One_wayMileage == "")
-                ivm.LineTwo = String.Format("{0} 公里","0");
+                ivm.LineTwo = "0 公里";
             else
                 ivm.LineTwo = String.Format("{0} 公里", obn.RouteInfo.One_wayMileage);
             viewModel.Items.Add(ivm);

@@ -61,9 +61,9 @@ namespace miraTra.pages
                 ivm = new ItemViewModel();
                 ivm.LineOne = item.stationName;
                 ivm.LineSeven = item.mStationID;
-                ivm.LineThree = String.Format("{0}", "/miraTra;component/Images/" + "empty.png");
-                ivm.LineFour = String.Format("{0}", "/miraTra;component/Images/" + "location.png");
-                ivm.LineFive = String.Format("{0}", "/miraTra;component/Images/" + "favorite.png");
+                ivm.LineThree = "/miraTra;component/Images/empty.png";
+                ivm.LineFour = "/miraTra;component/Images/location.png";
+                ivm.LineFive = "/miraTra;component/Images/favorite.png";
                 // Writes the empty value back into the shared station node, so the node now holds
                 // it too. LineSeven was already assigned above, before this check.
                 if (item.mStationID == null)
@@ -83,9 +83,9 @@ namespace miraTra.pages
                 ivm = new ItemViewModel();
                 ivm.LineOne = item.stationName;
                 ivm.LineSeven = item.mStationID;
-                ivm.LineThree = String.Format("{0}", "/miraTra;component/Images/" + "empty.png");
-                ivm.LineFour = String.Format("{0}", "/miraTra;component/Images/" + "location.png");
-                ivm.LineFive = String.Format("{0}", "/miraTra;component/Images/" + "favorite.png");
+                ivm.LineThree = "/miraTra;component/Images/empty.png";
+                ivm.LineFour = "/miraTra;component/Images/location.png";
+                ivm.LineFive = "/miraTra;component/Images/favorite.png";
                 if (item.mStationID == null)
                 {
                     item.mStationID = System.String.Empty;
@@ -170,7 +170,7 @@ namespace miraTra.pages
                 {
                     ivm = viewModel1.Items[idx];
                     ivm.LineTwo = "正在這裡";
-                    ivm.LineThree = String.Format("{0}", "/miraTra;component/Images/" + "busOnStation.png");
+                    ivm.LineThree = "/miraTra;component/Images/busOnStation.png";
                     // Assigning the item back through the indexer raises a replace notification,
                     // so the bound list redraws the row.
                     viewModel1.Items[idx] = ivm;
@@ -183,7 +183,7 @@ namespace miraTra.pages
                 {
                     ivm = viewModel2.Items[idx];
                     ivm.LineTwo = "正在這裡";
-                    ivm.LineThree = String.Format("{0}", "/miraTra;component/Images/" + "busOnStation.png");
+                    ivm.LineThree = "/miraTra;component/Images/busOnStation.png";
                     viewModel2.Items[idx] = ivm;
                 }
             }

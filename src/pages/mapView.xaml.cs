@@ -138,12 +138,10 @@ namespace miraTra.pages
                     {
                         // On a parse failure the loop simply stops and the map keeps its current
                         // centre.
-                        String strLat = cs.gps2;
-                        String strLon = cs.gps1;
                         try
                         {
-                            double gpsLat = double.Parse(strLat);
-                            double gpsLon = double.Parse(strLon);
+                            double gpsLat = double.Parse(cs.gps2);
+                            double gpsLon = double.Parse(cs.gps1);
                             map1.Center = new GeoCoordinate(gpsLat, gpsLon);
                         }
                         catch
@@ -162,10 +160,8 @@ namespace miraTra.pages
                     {
                         try
                         {
-                            String strLat = cs.gps2;
-                            String strLon = cs.gps1;
-                            double gpsLat = double.Parse(strLat);
-                            double gpsLon = double.Parse(strLon);
+                            double gpsLat = double.Parse(cs.gps2);
+                            double gpsLon = double.Parse(cs.gps1);
                             map1.Center = new GeoCoordinate(gpsLat, gpsLon);
                         }
                         catch
